@@ -49,8 +49,13 @@ public class AES : MonoBehaviour
         byte[] decryptBytes = new byte[cryptBytes.Length];
         MemoryStream memoryStream = new MemoryStream(cryptBytes);
         CryptoStream cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read);
-        // A single Read call; the decoded text comes only from what this call returns.
-        cryptoStream.Read(decryptBytes, 0, decryptBytes.Length);
+        // Reads until the stream ends, since one Read call may return only part of the text.
+        int readCount = 0;
+        int read;
+        while ((read = cryptoStream.Read(decryptBytes, readCount, decryptBytes.Length - readCount)) > 0)
+        {
+            readCount += read;
+        }
         string decryptText = Encoding.UTF8.GetString(decryptBytes);
         return decryptText;
     }

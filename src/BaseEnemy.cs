@@ -68,7 +68,7 @@ public class BaseEnemy : MonoBehaviour
             | RigidbodyConstraints.FreezePositionZ;
     }
 
-    protected IEnumerator DamageEffect(bool isToEnemy)
+    protected IEnumerator DamageEffect(bool isToEnemy = false)
     {
         GameObject effect = null;
 

@@ -385,4 +385,19 @@ public class Load : MonoBehaviour
   }
 
   [SerializeField] private GameObject createManager_;
+
+  // The load window's name field.
+  [SerializeField] private GameObject inputField_;
+
+  // The menu's load button: shows the load window.
+  public void OpenWindow()
+  {
+    createManager_.GetComponent<CreateManager>().state_ = "load";
+  }
+
+  // The load window's button: loads the typed name; ClickLoad goes back to "create" when done.
+  public void ClickLoadButton()
+  {
+    StartCoroutine(ClickLoad(inputField_.GetComponent<InputField>().text));
+  }
 }

@@ -97,7 +97,7 @@ public class NetButton : MonoBehaviour
 		//回転を開始する
 		wait_.SetActive(true);
 		//ボタンを押すことが出来なくなる
-		anotherButton_.GetComponent<Button>().interactable=false;
+		anotherButton_.GetComponent<UnityEngine.UI.Button>().interactable=false;
 	}
 
 	//クライアントボタンを押した時
@@ -116,6 +116,6 @@ public class NetButton : MonoBehaviour
 		//回転を開始する
 		wait_.SetActive(true);
 		//ボタンを押すことが出来なくなる
-		anotherButton_.GetComponent<Button>().interactable=false;
+		anotherButton_.GetComponent<UnityEngine.UI.Button>().interactable=false;
 	}
 }

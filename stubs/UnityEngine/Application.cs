@@ -1,0 +1,148 @@
+// Stand-in for Unity's Application, Time, Debug, Resources, WWW, QualitySettings, RenderSettings and
+// LayerMask: plain replacements for the example host, not Unity's code.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+
+namespace UnityEngine
+{
+    public enum SystemLanguage
+    {
+        English,
+        Japanese
+    }
+
+    public static class Application
+    {
+        /// <summary>The host's data folder.</summary>
+        public static string persistentDataPath { get; set; } = Path.Combine(Directory.GetCurrentDirectory(), "data");
+
+        /// <summary>The built StreamingAssets folder beside the program.</summary>
+        public static string streamingAssetsPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
+
+        public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+
+        public static string loadedLevelName { get; internal set; } = string.Empty;
+
+        /// <summary>The load happens at the end of the frame, as in Unity.</summary>
+        public static void LoadLevel(string name)
+        {
+            Engine.LoadLevel(name);
+        }
+    }
+
+    public static class Time
+    {
+        internal static double time_;
+
+        /// <summary>Fixed: every frame lasts 0.02 s of game time.</summary>
+        public static float deltaTime
+        {
+            get { return 0.02f; }
+        }
+
+        public static float time
+        {
+            get { return (float)time_; }
+        }
+
+        public static int frameCount
+        {
+            get { return Engine.FrameCount; }
+        }
+    }
+
+    public static class Debug
+    {
+        public static void Log(object message)
+        {
+            Engine.Log(message?.ToString() ?? "Null");
+        }
+
+        public static void LogError(object message)
+        {
+            Engine.Log("Error: " + message);
+        }
+
+        public static void LogWarning(object message)
+        {
+            Engine.Log("Warning: " + message);
+        }
+    }
+
+    public static class Resources
+    {
+        /// <summary>The asset the host registered under that name, or null.</summary>
+        public static Object Load(string path)
+        {
+            return Engine.resources_.TryGetValue(path, out Object asset) ? asset : null;
+        }
+    }
+
+    /// <summary>Reads a local path or a file:// URL at once.</summary>
+    public class WWW
+    {
+        public readonly string url;
+        public byte[] bytes { get; }
+        public string error { get; }
+
+        public WWW(string url)
+        {
+            this.url = url;
+            string path = url.StartsWith("file://", StringComparison.Ordinal) ? url.Substring("file://".Length) : url;
+            try
+            {
+                bytes = File.ReadAllBytes(path);
+            }
+            catch (Exception e)
+            {
+                bytes = new byte[0];
+                error = e.Message;
+            }
+        }
+
+        public string text
+        {
+            get { return Encoding.UTF8.GetString(bytes); }
+        }
+
+        public bool isDone
+        {
+            get { return true; }
+        }
+    }
+
+    public static class QualitySettings
+    {
+        private static int level_ = 2;
+
+        public static void SetQualityLevel(int index)
+        {
+            level_ = index;
+        }
+
+        public static int GetQualityLevel()
+        {
+            return level_;
+        }
+    }
+
+    public static class RenderSettings
+    {
+        public static Material skybox { get; set; }
+    }
+
+    public static class LayerMask
+    {
+        private static readonly Dictionary<string, int> layers_ = new Dictionary<string, int>
+        {
+            { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 }, { "Spin", 8 }
+        };
+
+        public static int NameToLayer(string layerName)
+        {
+            return layers_.TryGetValue(layerName, out int layer) ? layer : -1;
+        }
+    }
+}
