@@ -275,6 +275,8 @@ namespace Example
             {
                 case null:
                     return "null";
+                case Material m when m:
+                    return m.name + " " + m.color;
                 case UnityEngine.Object o:
                     return o ? o.name : "null";
                 case string s:

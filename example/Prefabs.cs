@@ -133,6 +133,8 @@ namespace Example
                     Enemy(go);
                     go.GetComponent<BoxCollider>().center = new Vector3(0, 1, 0);
                     go.GetComponent<BoxCollider>().size = new Vector3(2, 2, 2);
+                    // Holds it up while BigOrcle turns its BoxCollider off for the "Start" state.
+                    Build.Add<SphereCollider>(go, "center", new Vector3(0, 0.5f, 0));
                     Build.Add<BigOrcle>(go);
                     break;
                 case "key":

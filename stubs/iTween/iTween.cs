@@ -1,5 +1,6 @@
 // Stand-in for the iTween tweening library the player and the enemies call: each call adds an
-// iTween component to the target that moves or turns it linearly over the given time.
+// iTween component to the target that moves or turns it over the given time, fast at first and
+// slowing to the end, so that a jump outruns gravity at its start.
 using System;
 using System.Collections;
 using UnityEngine;
@@ -79,6 +80,11 @@ public class iTween : MonoBehaviour
         tween.delay_ = delay;
     }
 
+    private float Ease(float elapsed)
+    {
+        return time_ <= 0f || elapsed >= time_ ? 1f : 1f - (float)Math.Pow(2, -10 * elapsed / time_);
+    }
+
     private void Update()
     {
         if (stopped_)
@@ -99,9 +105,10 @@ public class iTween : MonoBehaviour
                 amount_ = amount_ - transform.position;
             }
         }
-        // The last step is cut to the time left, so the whole amount is moved and no more.
-        float share = time_ > 0f ? Mathf.Min(Time.deltaTime, time_ - elapsed_) / time_ : 1f;
+        // The last step reaches the whole amount and no more.
+        float before = Ease(elapsed_);
         elapsed_ += Time.deltaTime;
+        float share = Ease(elapsed_) - before;
         if (kind_ == Kind.RotateAdd)
         {
             transform.rotation = transform.rotation * Quaternion.Euler(amount_ * share);
