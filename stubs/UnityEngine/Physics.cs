@@ -214,15 +214,16 @@ namespace UnityEngine
         private static void Contacts(List<Collider> colliders)
         {
             HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+            Rigidbody[] bodies = colliders.Select(c => c.attachedRigidbody).ToArray();
             for (int i = 0; i < colliders.Count; i++)
             {
                 Collider a = colliders[i];
-                Rigidbody aBody = a.attachedRigidbody;
+                Rigidbody aBody = bodies[i];
                 a.GetBounds(out Vector3 aMin, out Vector3 aMax);
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider b = colliders[j];
-                    Rigidbody bBody = b.attachedRigidbody;
+                    Rigidbody bBody = bodies[j];
                     if ((aBody == null && bBody == null) || (aBody != null && aBody == bBody) || ignored_.Contains((a, b)))
                     {
                         continue;
