@@ -215,7 +215,7 @@ namespace Example
         /// <summary>The active scene's objects with their positions, children indented.</summary>
         public string ShowScene()
         {
-            StringBuilder text = new StringBuilder("scene " + Application.loadedLevelName + ", frame " + Engine.FrameCount + "\n");
+            StringBuilder text = new StringBuilder("scene " + Application.loadedLevelName + ", frame " + Engine.FrameCount + ", exceptions " + Engine.ExceptionCount + "\n");
             foreach (GameObject root in Engine.SceneObjects().Where(g => g.transform.parent == null))
             {
                 ShowTree(root.transform, 1, text);
