@@ -92,13 +92,9 @@ namespace Example
             Build.Object("EventSystem", null, typeof(EventSystem));
         }
 
-        /// <summary>A UI Button holding a game script T whose method the button's onClick calls.</summary>
         private static T Script<T>(string name, Transform parent, Vector2 position, Func<T, UnityAction> click, params object[] fields) where T : Component
         {
-            GameObject go = Build.Button(name, parent, position, null, new Vector2(110, 40));
-            T script = Build.Add<T>(go, fields);
-            go.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(click(script));
-            return script;
+            return Build.ScriptButton(name, parent, position, new Vector2(110, 40), click, fields);
         }
 
         /// <summary>A hidden save or load window: a name field that InputFileName cleans and a button.</summary>

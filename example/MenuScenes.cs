@@ -71,12 +71,9 @@ namespace Example
             return Build.Canvas().transform;
         }
 
-        /// <summary>A UI Button holding a script of the game whose method its onClick calls.</summary>
         private static GameObject Pushed<T>(string name, Transform parent, Vector2 position, Func<T, UnityAction> onClick, params object[] fields) where T : Component
         {
-            GameObject go = Build.Button(name, parent, position, null);
-            go.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(onClick(Build.Add<T>(go, fields)));
-            return go;
+            return Build.ScriptButton(name, parent, position, new Vector2(160, 40), onClick, fields).gameObject;
         }
     }
 }

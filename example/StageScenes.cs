@@ -62,8 +62,7 @@ namespace Example
             }
             foreach ((string name, bool isJump, float y) in new[] { ("Jump", true, -290f), ("Spin", false, -210f) })
             {
-                GameObject go = Build.Button(name, controls.transform, new Vector2(540, y), null, new Vector2(100, 60));
-                go.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(Build.Add<JumpSpinButton>(go, "isJump_", isJump).Click);
+                Build.ScriptButton<JumpSpinButton>(name, controls.transform, new Vector2(540, y), new Vector2(100, 60), b => b.Click, "isJump_", isJump);
             }
             GameObject dpad = Build.Ui("Dpad", controls.transform, new Vector2(-480, 100), new Vector2(180, 180), typeof(Dpad), typeof(DpadInputHelper));
             dpad.GetComponent<Dpad>().DpadAxis = System.Array.ConvertAll(DpadAxes, a =>
