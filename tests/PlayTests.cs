@@ -46,9 +46,9 @@ namespace Tests
             get { return Player.GetComponent<PlayerController>(); }
         }
 
-        private static string State
+        private static bool InState(string state)
         {
-            get { return Player.GetComponent<Animator>().currentState; }
+            return Player.GetComponent<Animator>().GetCurrentAnimatorStateInfo(0).IsName(state);
         }
 
         private static T Find<T>() where T : Component
@@ -70,10 +70,10 @@ namespace Tests
             Assert.Equal(1f, Player.transform.position.x, 1);
             Assert.Equal(Player.transform.position.x, Camera.main.transform.position.x, 2);
             game.Run("key Space", "frames 20");
-            Assert.Equal("Jump", State);
+            Assert.True(InState("Jump"));
             Assert.True(Player.transform.position.y > 2f);
             game.Run("frames 60", "key Return", "frames 2");
-            Assert.Equal("Spin", State);
+            Assert.True(InState("Spin"));
             Assert.NotNull(GameObject.Find("NormalSpin(Clone)"));
 
             Controller.hp_ = 2;
@@ -96,9 +96,9 @@ namespace Tests
             game.Run("drag 230 140 230 140");
             Assert.Equal(0.25f, Player.transform.position.x, 1);
             game.Run("click 1180 70", "frames 1");
-            Assert.Equal("Jump", State);
+            Assert.True(InState("Jump"));
             game.Run("frames 80", "click 1180 150", "frames 1");
-            Assert.Equal("Spin", State);
+            Assert.True(InState("Spin"));
 
             Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(220, 460), phase = TouchPhase.Began });
             game.Host.Frames(1);

@@ -25,11 +25,6 @@ namespace UnityEngine
         private double stateStart_;
         private string pendingTrigger_;
 
-        public string currentState
-        {
-            get { return state_; }
-        }
-
         public void SetFloat(string name, float value)
         {
             if (floats_ == null)

@@ -46,11 +46,6 @@ namespace UnityEngine
         {
             get { return (float)time_; }
         }
-
-        public static int frameCount
-        {
-            get { return Engine.FrameCount; }
-        }
     }
 
     public static class Debug
@@ -63,11 +58,6 @@ namespace UnityEngine
         public static void LogError(object message)
         {
             Engine.Log("Error: " + message);
-        }
-
-        public static void LogWarning(object message)
-        {
-            Engine.Log("Warning: " + message);
         }
     }
 

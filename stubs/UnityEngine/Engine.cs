@@ -361,14 +361,6 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (Coroutine c in coroutines_.Where(c => c.owner_ == (object)owner))
-            {
-                c.done_ = true;
-            }
-        }
-
         /// <summary>Runs a coroutine until its next wait; a yielded IEnumerator runs nested at once.</summary>
         private static void Step(Coroutine c)
         {

@@ -15,7 +15,6 @@ namespace UnityEngine.Networking
     public class MsgType
     {
         public const short Connect = 32;
-        public const short Disconnect = 33;
     }
 
     public class NetworkConnection
@@ -37,22 +36,6 @@ namespace UnityEngine.Networking
         private static readonly List<TcpClient> connections_ = new List<TcpClient>();
 
         public static int listenPort { get; private set; }
-
-        public static bool active
-        {
-            get { return listener_ != null; }
-        }
-
-        public static int connectionCount
-        {
-            get
-            {
-                lock (connections_)
-                {
-                    return connections_.Count;
-                }
-            }
-        }
 
         public static bool Listen(int serverPort)
         {
@@ -111,8 +94,6 @@ namespace UnityEngine.Networking
         private readonly Dictionary<short, NetworkMessageDelegate> handlers_ = new Dictionary<short, NetworkMessageDelegate>();
         private TcpClient tcp_;
 
-        public bool isConnected { get; private set; }
-
         public void RegisterHandler(short msgType, NetworkMessageDelegate handler)
         {
             handlers_[msgType] = handler;
@@ -135,7 +116,6 @@ namespace UnityEngine.Networking
                         Debug.LogError("NetworkClient couldn't connect to " + serverIp + ":" + serverPort + ": " + task.Exception?.GetBaseException().Message);
                         return;
                     }
-                    isConnected = true;
                     if (handlers_.TryGetValue(MsgType.Connect, out NetworkMessageDelegate handler))
                     {
                         handler(new NetworkMessage { msgType = MsgType.Connect, conn = new NetworkConnection { address = serverIp } });

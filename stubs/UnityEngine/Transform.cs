@@ -70,11 +70,6 @@ namespace UnityEngine
             get { return rotation * Vector3.up; }
         }
 
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-        }
-
         public Transform parent
         {
             get { return parent_; }
@@ -162,11 +157,6 @@ namespace UnityEngine
         internal Transform FindActiveChild(string name)
         {
             return children_.Find(c => c.gameObject.name == name && c.gameObject.activeSelf_);
-        }
-
-        public Transform GetChild(int index)
-        {
-            return children_[index];
         }
 
         public IEnumerator GetEnumerator()

@@ -18,11 +18,6 @@ namespace UnityEngine.Events
             listeners_.Add(call);
         }
 
-        public void RemoveAllListeners()
-        {
-            listeners_.Clear();
-        }
-
         public void Invoke()
         {
             foreach (UnityAction call in listeners_.ToList())
