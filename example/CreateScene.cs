@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Example
@@ -89,7 +88,6 @@ namespace Example
                 "cameras_", new[] { Prefabs.Camera2D, camera3d }, "buttonDownUp_", upDown, "cameraArrows_", arrows, "zooms_", zooms,
                 "rightPanels_", panels, "prefabs_", Prefabs.Parts, "frameLeader_", Build.Object("FrameLeader"),
                 "sizeToggles_", sizeToggles, "sizeInputs_", sizeInputs);
-            Build.Object("EventSystem", null, typeof(EventSystem));
         }
 
         private static T Script<T>(string name, Transform parent, Vector2 position, Func<T, UnityAction> click, params object[] fields) where T : Component

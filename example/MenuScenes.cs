@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using UnityEngine.Events;
-using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace Example
@@ -11,7 +10,7 @@ namespace Example
         /// <summary>The quality slider (0 Fastest, 1 Simple, 2 Great) with its text, and a Button back to Title.</summary>
         private static void Option()
         {
-            Transform canvas = MenuCanvas();
+            Transform canvas = Build.Canvas().transform;
             GameObject text = Build.Ui("QualityText", canvas, new Vector2(0, 60), new Vector2(300, 40), typeof(Text));
             GameObject slider = Build.Ui("Slider", canvas, Vector2.zero, new Vector2(300, 20), typeof(Slider));
             Slider quality = slider.GetComponent<Slider>();
@@ -24,7 +23,7 @@ namespace Example
         /// <summary>Ads with its texts, panels and the five new parts' textures; the watch and continue AdsButtons.</summary>
         private static void Ads()
         {
-            Transform canvas = MenuCanvas();
+            Transform canvas = Build.Canvas().transform;
             GameObject count = Build.Ui("AdsCountText", canvas, new Vector2(0, 200), new Vector2(400, 40), typeof(Text));
             GameObject thanks = Build.Ui("ThankYouPanel", canvas, new Vector2(0, 50), new Vector2(600, 200), typeof(Image));
             GameObject part = Build.Ui("GotThisPartPanel", canvas, Vector2.zero, new Vector2(400, 400), typeof(Image));
@@ -46,7 +45,7 @@ namespace Example
         private static void Load()
         {
             Build.Object("NetworkManager").AddComponent<MyNetworkManager>();
-            Transform canvas = MenuCanvas();
+            Transform canvas = Build.Canvas().transform;
             GameObject address = Build.Ui("Address", canvas, new Vector2(0, 120), new Vector2(300, 40), typeof(Image), typeof(InputField));
             GameObject hostAddress = Build.Ui("HostIpAddress", canvas, new Vector2(0, 180), new Vector2(300, 40), typeof(Text));
             hostAddress.SetActive(false);
@@ -63,12 +62,6 @@ namespace Example
                 Build.Set(net, "hostIpAddress_", hostAddress);
             }
             Build.SceneButton("Title", canvas, new Vector2(0, -200), "Title");
-        }
-
-        private static Transform MenuCanvas()
-        {
-            Build.Object("EventSystem", null, typeof(EventSystem));
-            return Build.Canvas().transform;
         }
 
         private static GameObject Pushed<T>(string name, Transform parent, Vector2 position, Func<T, UnityAction> onClick, params object[] fields) where T : Component

@@ -46,7 +46,6 @@ namespace Example
             Build.SceneButton("Option", canvas, new Vector2(0, 0), "Option");
             Build.SceneButton("Play", canvas, new Vector2(0, -50), "Play");
             Build.SceneButton("Network", canvas, new Vector2(0, -100), "Load");
-            Build.Object("EventSystem", null, typeof(UnityEngine.EventSystems.EventSystem));
         }
     }
 }

@@ -46,7 +46,7 @@ namespace Example
 
         /// <summary>
         /// What StageSelect and Play share: StageController, the Canvas with the fade panels, the HP
-        /// bars, the controls (inactive until a stage is loaded), the Title button and the EventSystem.
+        /// bars, the controls (inactive until a stage is loaded), the Title button and the EventSystem (made with the Canvas).
         /// </summary>
         private static (GameObject, Transform) StageScene()
         {
@@ -82,7 +82,6 @@ namespace Example
                 panel.color = color;
                 panel.raycastTarget = false;
             }
-            Build.Object("EventSystem", null, typeof(UnityEngine.EventSystems.EventSystem));
 
             GameObject stageController = Build.Object("StageController");
             Build.Add<StageController>(stageController,
