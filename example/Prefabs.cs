@@ -229,7 +229,7 @@ namespace Example
             Transform arm = bone;
             foreach (string name in new[] { "Bone.002", "Bone.004", "Bone.006" })
             {
-                arm = Build.Object(name, new Vector3(0.5f, 0.5f, 0), arm).transform;
+                arm = Build.Object(name, new Vector3(0, -0.8f, 0.8f), arm).transform;
             }
             Build.Object("Hit", Vector3.zero, arm).SetActive(false);
             Transform head = bone;

@@ -100,13 +100,12 @@ namespace Tests
             game.Run("frames 80", "click 1180 150", "frames 1");
             Assert.True(InState("Spin"));
 
-            Input.SetTouches(new Touch { fingerId = 0, position = new Vector2(220, 460), phase = TouchPhase.Began });
-            game.Host.Frames(1);
-            CnControls.DpadAxis right = GameObject.Find("Canvas/Controls/Dpad/Right").GetComponent<CnControls.DpadAxis>();
-            Assert.Equal(1f, right.Axis.Value);
-            Assert.Equal(0f, GameObject.Find("Canvas/Controls/Dpad/Left").GetComponent<CnControls.DpadAxis>().Axis.Value);
-            game.Run("touch 100 100");
-            Assert.Equal(0f, right.Axis.Value);
+            float x = Player.transform.position.x;
+            game.Run("drag 220 460 220 460");
+            Assert.True(Player.transform.position.x > x + 0.1f);
+            x = Player.transform.position.x;
+            game.Run("frames 5");
+            Assert.Equal(x, Player.transform.position.x, 2);
 
             Run(game, "frames 40", Walk(7.8f));
             Assert.Contains("scene: StageSelect", game.Run("click 160 210", "frames 22"));
@@ -178,6 +177,16 @@ namespace Tests
             game.Run("frames 1");
             Assert.Equal("Bone.006", sword.parent.name);
             Assert.True(sword.GetComponent<BoxCollider>().enabled);
+        }
+
+        [Fact]
+        public void TheGuardiansSwordHitsAPlayerBeforeItsBody()
+        {
+            using GameHost game = Custom(Part("guardian", 5, 2.23f));
+            game.Run("frames 5");
+            Build.Set(GameObject.Find("guardian(Clone)").GetComponent<Guardian>(), "hp_", 60);
+            Run(game, "frames 1", Walk(2.1f));
+            Assert.True(Controller.hp_ < 3);
         }
 
         [Fact]

@@ -1,5 +1,5 @@
-// Stand-in for CnControls' DpadAxis that Dpad calls: one arrow of the on-screen pad, holding a
-// VirtualAxis at AxisMultiplier while a pointer presses it.
+// Stand-in for CnControls' DpadAxis that Dpad calls: one arrow of the on-screen pad, holding the
+// engine's axis AxisName at AxisMultiplier while a pointer presses it, as the keys' axes are held.
 using UnityEngine;
 
 namespace CnControls
@@ -10,8 +10,6 @@ namespace CnControls
 
         public float AxisMultiplier = 1f;
 
-        private VirtualAxis _virtualAxis;
-
         private int _lastPointerId = -1;
 
         public RectTransform RectTransform
@@ -19,19 +17,9 @@ namespace CnControls
             get { return GetComponent<RectTransform>(); }
         }
 
-        public VirtualAxis Axis
-        {
-            get { return _virtualAxis; }
-        }
-
-        private void Awake()
-        {
-            _virtualAxis = new VirtualAxis(AxisName);
-        }
-
         public void Press(Vector2 screenPoint, Camera eventCamera, int pointerId)
         {
-            _virtualAxis.Value = AxisMultiplier;
+            Input.SetAxis(AxisName, AxisMultiplier);
             _lastPointerId = pointerId;
         }
 
@@ -40,7 +28,7 @@ namespace CnControls
         {
             if (_lastPointerId == pointerId)
             {
-                _virtualAxis.Value = 0f;
+                Input.SetAxis(AxisName, 0f);
                 _lastPointerId = -1;
             }
         }
