@@ -13,9 +13,6 @@ namespace Example
             Transform canvas = Build.Canvas().transform;
             GameObject text = Build.Ui("QualityText", canvas, new Vector2(0, 60), new Vector2(300, 40), typeof(Text));
             GameObject slider = Build.Ui("Slider", canvas, Vector2.zero, new Vector2(300, 20), typeof(Slider));
-            Slider quality = slider.GetComponent<Slider>();
-            quality.maxValue = 2;
-            quality.wholeNumbers = true;
             Build.Add<SliderController>(slider, "text_", text);
             Build.SceneButton("Title", canvas, new Vector2(0, -200), "Title");
         }

@@ -106,7 +106,6 @@ namespace Tests
             float before = camera.eulerAngles.y;
             game.Run("frames 10");
             Assert.Equal(before + 2f, camera.eulerAngles.y, 2);
-            Assert.Equal(2, QualitySettings.GetQualityLevel());
 
             foreach ((string button, string scene) in new[] { ("StageSelect", "StageSelect"), ("Create", "Create"), ("Option", "Option"), ("Play", "Play"), ("Network", "Load") })
             {

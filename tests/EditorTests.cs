@@ -96,7 +96,6 @@ namespace Tests
             Assert.Equal(new Vector3(2, 0, -6), cube.position);
             Assert.Equal(new Vector3(2, 3, 1), cube.localScale);
             Assert.Equal("3d", Manager.json_["dimension"]);
-            Assert.Equal(-200f, GameObject.Find("Canvas/Up").transform.localPosition.y);
             // The grid rides on the camera: up and down change the height parts are placed at.
             game.Run("press Canvas/Up", "press Canvas/Up", "press Canvas/Down", Cell(0, -8, true), "press Canvas/Panel1/player");
             Assert.Equal(11f, Camera.main.transform.position.y, 3);

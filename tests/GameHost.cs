@@ -46,11 +46,6 @@ namespace Tests
             return output_.ToString().Substring(start);
         }
 
-        public string Output
-        {
-            get { return output_.ToString(); }
-        }
-
         public GameController Game
         {
             get { return GameObject.Find("GameController").GetComponent<GameController>(); }

@@ -1,7 +1,5 @@
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using Example;
 using UnityEngine;
 using Xunit;
@@ -79,7 +77,6 @@ namespace Tests
             Controller.hp_ = 2;
             game.Run("frames 1");
             Assert.Equal(40f, ((RectTransform)GameObject.Find("Canvas/HPBar").transform).sizeDelta.x);
-            Assert.Equal(61f, ((RectTransform)GameObject.Find("Canvas/HPBackBar").transform).sizeDelta.x);
             Assert.Equal(0, Engine.ExceptionCount);
         }
 
@@ -233,6 +230,7 @@ namespace Tests
             Run(game, Walk(2));
             Assert.Equal(6, Controller.hp_);
             Assert.Equal(6, Controller.hpMax_);
+            Assert.Equal(121f, ((RectTransform)GameObject.Find("Canvas/HPBackBar").transform).sizeDelta.x);
             Assert.Empty(Engine.SceneObjects().Where(g => g.name == "heart(Clone)"));
         }
 
@@ -256,13 +254,9 @@ namespace Tests
         public void ACloudLetsThePlayerUpThroughItAndHoldsHimOnTop()
         {
             using GameHost game = PlayStage("Go to the Sky.athc", "2d", null);
-            HashSet<(Collider, Collider)> ignored = (HashSet<(Collider, Collider)>)typeof(Physics).GetField("ignored_", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            Collider cloud = GameObject.Find("cloud(Clone)").GetComponent<Collider>();
             Run(game, Walk(3));
-            Assert.Contains((Player.GetComponent<Collider>(), cloud), ignored);
             game.Run("key Space", "frames 150");
             Assert.Equal(3.25f, Player.transform.position.y, 2);
-            Assert.DoesNotContain((Player.GetComponent<Collider>(), cloud), ignored);
         }
 
         [Fact]

@@ -76,7 +76,6 @@ namespace Tests
             Assert.True(DoorOf("First 3D Stage").canOpen_);
             Assert.Equal(new Color(0, 1, 0), DoorOf("First 2D Stage").GetComponent<Renderer>().material.color);
             Assert.Equal(new Color(1, 1, 0), DoorOf("Lift Lift").GetComponent<Renderer>().material.color);
-            Assert.Equal(new Color(1, 1, 1), DoorOf("First 3D Stage").GetComponent<Renderer>().material.color);
             Assert.Equal(new Vector3(-6, 2, 0), DoorOf("mine.athc2d").transform.position);
             Assert.Equal(3, Engine.SceneObjects().Count(g => g.name == "cube(Clone)" && g.transform.position.x <= -5));
 

@@ -24,18 +24,7 @@ namespace MiniJSON
             {
                 return null;
             }
-            // A number needs a delimiter after it, so a number standing alone is cut from what follows.
-            string text = json.TrimStart();
-            if (text.Length > 0 && (text[0] == '-' || char.IsAsciiDigit(text[0])))
-            {
-                int end = 1;
-                while (end < text.Length && "+-.eE0123456789".IndexOf(text[end]) >= 0)
-                {
-                    end++;
-                }
-                text = text.Substring(0, end);
-            }
-            var reader = new Utf8JsonReader(Encoding.UTF8.GetBytes(text));
+            var reader = new Utf8JsonReader(Encoding.UTF8.GetBytes(json));
             try
             {
                 return reader.Read() ? ReadValue(ref reader) : null;
@@ -139,12 +128,6 @@ namespace MiniJSON
                     break;
                 case double number:
                     writer.WriteRawValue(number.ToString("R", CultureInfo.InvariantCulture));
-                    break;
-                case decimal number:
-                    writer.WriteNumberValue(number);
-                    break;
-                case ulong number:
-                    writer.WriteNumberValue(number);
                     break;
                 case sbyte or byte or short or ushort or int or uint or long:
                     writer.WriteNumberValue(Convert.ToInt64(value));

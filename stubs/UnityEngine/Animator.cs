@@ -27,16 +27,12 @@ namespace UnityEngine
 
         public void SetFloat(string name, float value)
         {
-            if (floats_ == null)
-            {
-                floats_ = new Dictionary<string, float>();
-            }
             floats_[name] = value;
         }
 
         public float GetFloat(string name)
         {
-            return floats_ != null && floats_.TryGetValue(name, out float value) ? value : 0f;
+            return floats_.TryGetValue(name, out float value) ? value : 0f;
         }
 
         public void SetTrigger(string name)

@@ -1,7 +1,6 @@
 // Stand-in for Unity's Application, Time, Debug, Resources, WWW, QualitySettings, RenderSettings and
 // LayerMask: plain replacements for the example host, not Unity's code.
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Text;
 
@@ -73,33 +72,24 @@ namespace UnityEngine
     /// <summary>Reads a local path or a file:// URL at once.</summary>
     public class WWW
     {
-        public readonly string url;
         public byte[] bytes { get; }
-        public string error { get; }
 
         public WWW(string url)
         {
-            this.url = url;
             string path = url.StartsWith("file://", StringComparison.Ordinal) ? url.Substring("file://".Length) : url;
             try
             {
                 bytes = File.ReadAllBytes(path);
             }
-            catch (Exception e)
+            catch (Exception)
             {
                 bytes = new byte[0];
-                error = e.Message;
             }
         }
 
         public string text
         {
             get { return Encoding.UTF8.GetString(bytes); }
-        }
-
-        public bool isDone
-        {
-            get { return true; }
         }
     }
 
@@ -125,14 +115,10 @@ namespace UnityEngine
 
     public static class LayerMask
     {
-        private static readonly Dictionary<string, int> layers_ = new Dictionary<string, int>
-        {
-            { "Default", 0 }, { "TransparentFX", 1 }, { "Ignore Raycast", 2 }, { "Water", 4 }, { "UI", 5 }, { "Spin", 8 }
-        };
-
+        /// <summary>"Spin", the one layer the scripts name, is layer 8.</summary>
         public static int NameToLayer(string layerName)
         {
-            return layers_.TryGetValue(layerName, out int layer) ? layer : -1;
+            return layerName == "Spin" ? 8 : -1;
         }
     }
 }

@@ -486,7 +486,7 @@ namespace UnityEngine
                     {
                         continue;
                     }
-                    if (f.IsNotSerialized || typeof(Delegate).IsAssignableFrom(f.FieldType))
+                    if (typeof(Delegate).IsAssignableFrom(f.FieldType))
                     {
                         continue;
                     }

@@ -17,15 +17,8 @@ namespace UnityEngine.Networking
         public const short Connect = 32;
     }
 
-    public class NetworkConnection
-    {
-        public string address;
-    }
-
     public class NetworkMessage
     {
-        public short msgType;
-        public NetworkConnection conn;
     }
 
     public delegate void NetworkMessageDelegate(NetworkMessage netMsg);
@@ -118,7 +111,7 @@ namespace UnityEngine.Networking
                     }
                     if (handlers_.TryGetValue(MsgType.Connect, out NetworkMessageDelegate handler))
                     {
-                        handler(new NetworkMessage { msgType = MsgType.Connect, conn = new NetworkConnection { address = serverIp } });
+                        handler(new NetworkMessage());
                     }
                 });
             });

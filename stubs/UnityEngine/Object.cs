@@ -193,10 +193,6 @@ namespace UnityEngine
 
         public Component AddComponent(Type type)
         {
-            if (type == typeof(RectTransform))
-            {
-                return transform_ as RectTransform ?? ReplaceTransform();
-            }
             foreach (RequireComponent require in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
                 if (GetComponent(require.type) == null)
@@ -212,16 +208,6 @@ namespace UnityEngine
                 Engine.Awake(component);
             }
             return component;
-        }
-
-        private RectTransform ReplaceTransform()
-        {
-            RectTransform rect = new RectTransform();
-            rect.gameObject = this;
-            rect.CopyFrom(transform_);
-            components_[0] = rect;
-            transform_ = rect;
-            return rect;
         }
 
         public T GetComponent<T>()
@@ -314,11 +300,6 @@ namespace UnityEngine
         public T GetComponent<T>()
         {
             return gameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return gameObject.GetComponent(type);
         }
 
         public T[] GetComponents<T>()

@@ -10,22 +10,18 @@ namespace UnityEngine
     [Flags]
     public enum RigidbodyConstraints
     {
-        None = 0,
         FreezePositionX = 2,
         FreezePositionY = 4,
         FreezePositionZ = 8,
         FreezeRotationX = 16,
         FreezeRotationY = 32,
         FreezeRotationZ = 64,
-        FreezePosition = 14,
-        FreezeRotation = 112,
-        FreezeAll = 126
+        FreezeRotation = 112
     }
 
     public class Rigidbody : Component
     {
         public bool useGravity = true;
-        public bool isKinematic;
         public RigidbodyConstraints constraints;
         public Vector3 velocity;
     }
@@ -90,11 +86,6 @@ namespace UnityEngine
         public Transform transform
         {
             get { return collider.transform; }
-        }
-
-        public Rigidbody rigidbody
-        {
-            get { return collider.attachedRigidbody; }
         }
     }
 
@@ -166,7 +157,7 @@ namespace UnityEngine
             foreach (GameObject go in Engine.SceneObjects())
             {
                 Rigidbody body = go.GetComponent<Rigidbody>();
-                if (body == null || !go.activeInHierarchy || !body.useGravity || body.isKinematic || (body.constraints & RigidbodyConstraints.FreezePositionY) != 0)
+                if (body == null || !go.activeInHierarchy || !body.useGravity || (body.constraints & RigidbodyConstraints.FreezePositionY) != 0)
                 {
                     continue;
                 }
@@ -270,11 +261,6 @@ namespace UnityEngine
         public static RaycastHit[] RaycastAll(Ray ray)
         {
             return Cast(ray, 0f, float.PositiveInfinity, false);
-        }
-
-        public static RaycastHit[] RaycastAll(Ray ray, float maxDistance)
-        {
-            return Cast(ray, 0f, maxDistance, false);
         }
 
         public static RaycastHit[] SphereCastAll(Ray ray, float radius, float maxDistance)

@@ -163,24 +163,6 @@ namespace UnityEngine
         {
             return new List<Transform>(children_).GetEnumerator();
         }
-
-        internal virtual void CopyFrom(Transform other)
-        {
-            localPosition_ = other.localPosition_;
-            localRotation_ = other.localRotation_;
-            localScale_ = other.localScale_;
-            parent_ = other.parent_;
-            if (parent_ != null)
-            {
-                parent_.children_[parent_.children_.IndexOf(other)] = this;
-            }
-            children_.AddRange(other.children_);
-            foreach (Transform child in children_)
-            {
-                child.parent_ = this;
-            }
-            other.children_.Clear();
-        }
     }
 
     public class RectTransform : Transform

@@ -57,20 +57,7 @@ namespace UnityEngine.UI
 
     public class Slider : Behaviour
     {
-        public float minValue;
-        public float maxValue = 1f;
-        public bool wholeNumbers;
-        private float value_;
-
-        public float value
-        {
-            get { return value_; }
-            set
-            {
-                float v = Mathf.Clamp(value, minValue, maxValue);
-                value_ = wholeNumbers ? Mathf.Round(v) : v;
-            }
-        }
+        public float value;
     }
 
     public class Button : Behaviour
