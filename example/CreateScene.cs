@@ -70,12 +70,8 @@ namespace Example
             GameObject[] zooms = { Build.Ui("ZoomIn", canvas, new Vector2(-440, -200), new Vector2(100, 40), typeof(Image)),
                 Build.Ui("ZoomOut", canvas, new Vector2(-320, -200), new Vector2(100, 40), typeof(Image)) };
 
-            GameObject saveWindow = Window("PanelSave", canvas, "SaveSave", out GameObject saveName);
-            Save save = Build.Add<Save>(saveWindow.transform.Find("SaveSave").gameObject, "createManager_", manager, "inputField_", saveName);
-            saveWindow.transform.Find("SaveSave").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(save.ClickSave);
-            GameObject loadWindow = Window("PanelLoad", canvas, "LoadLoad", out GameObject loadName);
-            Load load = Build.Add<Load>(loadWindow.transform.Find("LoadLoad").gameObject, "createManager_", manager, "inputField_", loadName);
-            loadWindow.transform.Find("LoadLoad").GetComponent<UnityEngine.UI.Button>().onClick.AddListener(load.ClickLoadButton);
+            Save save = Window<Save>("PanelSave", canvas, "SaveSave", s => s.ClickSave, manager);
+            Load load = Window<Load>("PanelLoad", canvas, "LoadLoad", l => l.ClickLoadButton, manager);
             GameObject menu = Build.Ui("PanelMenu", canvas, new Vector2(0, -5600), new Vector2(400, 360), typeof(Image));
             Build.Button("Save", menu.transform, new Vector2(0, 120), save.OpenWindow);
             Build.Button("Load", menu.transform, new Vector2(0, 60), load.OpenWindow);
@@ -84,7 +80,7 @@ namespace Example
             Script<ButtonMenu>("Close", menu.transform, new Vector2(0, -120), b => b.Click, "createManager_", manager, "isInMenuBar_", true);
 
             Build.Add<CreateManager>(manager,
-                "frame_", frame, "saveState_", saveWindow, "loadState_", loadWindow, "menuState_", menu,
+                "frame_", frame, "saveState_", save.transform.parent.gameObject, "loadState_", load.transform.parent.gameObject, "menuState_", menu,
                 "cameras_", new[] { Prefabs.Camera2D, camera3d }, "buttonDownUp_", upDown, "cameraArrows_", arrows, "zooms_", zooms,
                 "rightPanels_", panels, "prefabs_", Prefabs.Parts, "frameLeader_", Build.Object("FrameLeader"),
                 "sizeToggles_", sizeToggles, "sizeInputs_", sizeInputs);
@@ -95,13 +91,15 @@ namespace Example
             return Build.ScriptButton(name, parent, position, new Vector2(110, 40), click, fields);
         }
 
-        /// <summary>A hidden save or load window: a name field that InputFileName cleans and a button.</summary>
-        private static GameObject Window(string name, Transform canvas, string buttonName, out GameObject nameField)
+        /// <summary>
+        /// A hidden save or load window: a name field that InputFileName cleans and a button holding
+        /// the script that reads it.
+        /// </summary>
+        private static T Window<T>(string name, Transform canvas, string buttonName, Func<T, UnityAction> click, GameObject manager) where T : Component
         {
             GameObject window = Build.Ui(name, canvas, new Vector2(0, -5600), new Vector2(500, 200), typeof(Image));
-            nameField = Build.Ui("Name", window.transform, new Vector2(0, 40), new Vector2(300, 40), typeof(Image), typeof(InputField), typeof(InputFileName));
-            Build.Button(buttonName, window.transform, new Vector2(0, -40), null);
-            return window;
+            GameObject nameField = Build.Ui("Name", window.transform, new Vector2(0, 40), new Vector2(300, 40), typeof(Image), typeof(InputField), typeof(InputFileName));
+            return Build.ScriptButton(buttonName, window.transform, new Vector2(0, -40), new Vector2(160, 40), click, "createManager_", manager, "inputField_", nameField);
         }
     }
 }

@@ -37,7 +37,7 @@ namespace Example
             {
                 GameObject part = Build.Object(PartNames[i]);
                 Engine.MakePrefab(part);
-                Part(part, i);
+                Part(part);
                 Parts[i] = part;
             }
         }
@@ -86,7 +86,7 @@ namespace Example
             Renderer(go, go.name);
         }
 
-        private static void Part(GameObject go, int index)
+        private static void Part(GameObject go)
         {
             switch (go.name)
             {

@@ -39,9 +39,7 @@ namespace Example
             Build.Set(stageController.GetComponent<StageController>(), "fileName_", "First 2D Stage.athc");
             Build.Add<CameraController>(Build.Object("CameraOrigin"), "isCameraOrigin_", true);
             GameObject panel = Build.Ui("Panel", canvas, Vector2.zero, new Vector2(400, 200), typeof(Image));
-            GameObject start = Build.Button("Start", panel.transform, Vector2.zero, null);
-            global::Button button = Build.Add<global::Button>(start, "stageController_", stageController);
-            start.GetComponent<UnityEngine.UI.Button>().onClick.AddListener(button.CallStageController);
+            Pushed<global::Button>("Start", panel.transform, Vector2.zero, b => b.CallStageController, "stageController_", stageController);
         }
 
         /// <summary>

@@ -424,7 +424,6 @@ namespace UnityEngine
             clone.name = source.name + "(Clone)";
             clone.transform_.localPosition_ = position ?? source.transform_.position;
             clone.transform_.localRotation_ = rotation ?? source.transform_.rotation;
-            clone.transform_.localScale_ = source.transform_.localScale_;
             AwakeTree(clone);
             return (T)map[original];
         }
