@@ -68,8 +68,7 @@ namespace Tests
         [Fact]
         public void OlderSaveWithoutClearsOrWithEditorFilesFillsFirstsFromThem()
         {
-            string data = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "game-test-" + System.Guid.NewGuid().ToString("N"));
-            System.IO.Directory.CreateDirectory(data);
+            string data = GameHost.NewDataFolder();
             System.IO.File.WriteAllText(System.IO.Path.Combine(data, ".temp.athc3d"), "{}");
             using GameHost game = new GameHost(Save(("Ads Number", "5"), ("First 2D Stage", "0")), data);
             game.Run("frames 3");

@@ -20,13 +20,20 @@ namespace Tests
         /// <summary>Starts the host; a save text, if given, is written encrypted as save.dat first.</summary>
         public GameHost(string saveJson = null, string data = null)
         {
-            Data = data ?? Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(Data);
+            Data = data ?? NewDataFolder();
             if (saveJson != null)
             {
                 File.WriteAllText(Path.Combine(Data, "save.dat"), AES.EnCrypt(saveJson) + "\n");
             }
             Host = new Host(Data, output_);
+        }
+
+        /// <summary>A new empty data folder, for a test that puts files in it before the start.</summary>
+        public static string NewDataFolder()
+        {
+            string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(data);
+            return data;
         }
 
         /// <summary>Starts the game again on the same data folder, as a second run does.</summary>

@@ -64,8 +64,7 @@ namespace Tests
         [Fact]
         public void StageSelectShowsDoorsByProgressAndASavedStageDoorEntersIt()
         {
-            string data = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
-            Directory.CreateDirectory(data);
+            string data = GameHost.NewDataFolder();
             File.WriteAllText(Path.Combine(data, "mine.athc2d"), "{\"dimension\": \"2d\", \"sky\": \"dusksky\", \"objects\": ["
                 + string.Join(", ", Part("cube", 0, 0, "red", 9), Part("player", 0, 1), Part("heart", 3, 1, "max")) + "]}");
             using GameHost game = StageSelect(Save("First Play=1;First 2D Stage=1;Lift Lift=10;Green Hill=0"), data);
