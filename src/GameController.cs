@@ -84,10 +84,9 @@ public class GameController : MonoBehaviour
             yield break;
         }
         IEnumerator readText = FileIO.ReadText(Path.Combine(Application.persistentDataPath, "save.dat"));
-        StartCoroutine(readText);
-        // The reader coroutine is started separately and also yielded on; the text is taken from
-        // Current once it finishes.
-        yield return readText;
+        // The reader runs as one coroutine and is waited on; the text is taken from Current once it
+        // finishes.
+        yield return StartCoroutine(readText);
         string result = (string)readText.Current;
         string decryptedResult = AES.Decrypt(result);
         saveJson_ = (Dictionary<string, object>)MiniJSON.Json.Deserialize(decryptedResult);

@@ -20,10 +20,8 @@ public class Load : MonoBehaviour
     // ファイルを開く
     IEnumerator readText = FileIO.ReadText(filePath.Replace("\\\\", "/"));
 
-    StartCoroutine(readText);
-
     // 読込完了(Nullじゃなくなる)まで待つ
-    yield return readText;
+    yield return StartCoroutine(readText);
 
     // 取得した結果をCurrentプロパティから取り出す
     string result = readText.Current as string;

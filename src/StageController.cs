@@ -564,12 +564,9 @@ public class StageController : MonoBehaviour
         //Read the file
         IEnumerator readText = FileIO.ReadText(filePath_);
 
-        // StartCoroutine drives ReadText; yielding the same enumerator then waits for it, and
-        // Current is taken as the file text after that.
-        StartCoroutine(readText);
-
+        // One coroutine drives ReadText and is waited on; Current then holds the file text.
         //Wait until file is loaded
-        yield return readText;
+        yield return StartCoroutine(readText);
 
         result_ = (string)readText.Current;
 

@@ -18,7 +18,7 @@ namespace Tests
         }
 
         /// <summary>Pushes up for a frame (a door opens), then runs the fade's frames.</summary>
-        public static readonly string[] Up = { "axis Vertical 1", "frames 1", "axis Vertical 0", "frames 22" };
+        public static readonly string[] Up = { "axis Vertical 1", "frames 1", "axis Vertical 0", "frames 23" };
 
         /// <summary>One stage object as the stage files write it.</summary>
         public static string Part(string name, float x, float y, string material = "null", float scaleX = 1)
