@@ -44,8 +44,8 @@ public class AES : MonoBehaviour
         rijndaelManaged.IV = Encoding.UTF8.GetBytes(AesIV);
         ICryptoTransform decryptor = rijndaelManaged.CreateDecryptor();
         byte[] cryptBytes = System.Convert.FromBase64String(cryptText);
-        // Sized to the ciphertext, which is always at least the plaintext length; unused bytes
-        // stay zero and are decoded as trailing NUL characters.
+        // Sized to the ciphertext, which is always at least the plaintext length; only the bytes
+        // read are decoded.
         byte[] decryptBytes = new byte[cryptBytes.Length];
         MemoryStream memoryStream = new MemoryStream(cryptBytes);
         CryptoStream cryptoStream = new CryptoStream(memoryStream, decryptor, CryptoStreamMode.Read);
@@ -56,7 +56,7 @@ public class AES : MonoBehaviour
         {
             readCount += read;
         }
-        string decryptText = Encoding.UTF8.GetString(decryptBytes);
+        string decryptText = Encoding.UTF8.GetString(decryptBytes, 0, readCount);
         return decryptText;
     }
 }

@@ -27,6 +27,7 @@ namespace Tests
             string printed = game.Run("frames 5");
             Assert.Contains("scene: Title", printed);
             Dictionary<string, object> save = game.SaveFile();
+            Assert.EndsWith("}", AES.Decrypt(System.IO.File.ReadAllText(System.IO.Path.Combine(game.Data, "save.dat"))), System.StringComparison.Ordinal);
             foreach (string key in StageKeys)
             {
                 Assert.Equal(key == "Lift Lift" || key == "Big Desert" ? "00" : "0", save[key]);
