@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -604,7 +605,7 @@ public class CreateManager : MonoBehaviour
       {
         // Waypoints are appended to the lift's material string as comma-separated x,y,z triples,
         // e.g. "1,2,3" and then "1,2,3,4,0,5".
-        var materialAdd = destinationPosition.x.ToString() + "," + destinationPosition.y.ToString() + "," + destinationPosition.z.ToString();
+        var materialAdd = destinationPosition.x.ToString(CultureInfo.InvariantCulture) + "," + destinationPosition.y.ToString(CultureInfo.InvariantCulture) + "," + destinationPosition.z.ToString(CultureInfo.InvariantCulture);
 
         string material;
 

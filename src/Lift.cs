@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 public class Lift : MonoBehaviour
 {
@@ -41,11 +42,11 @@ public class Lift : MonoBehaviour
 		string[] tempPosition=destinationText.Split(new Char[]{','});
 		for(int i = 0;i < tempPosition.Length;i += 3){
 			Vector3 temp;
-			// float.Parse uses the current culture, so a locale with a comma decimal separator
-			// misreads this text.
-			temp.x = float.Parse(tempPosition[i]);
-			temp.y = float.Parse(tempPosition[i + 1]);
-			temp.z = float.Parse(tempPosition[i + 2]);
+			// The text is read with the invariant culture, as CreateManager writes it, whatever the
+			// machine's locale.
+			temp.x = float.Parse(tempPosition[i], CultureInfo.InvariantCulture);
+			temp.y = float.Parse(tempPosition[i + 1], CultureInfo.InvariantCulture);
+			temp.z = float.Parse(tempPosition[i + 2], CultureInfo.InvariantCulture);
 					
 			//初期化で目的地を代入
 			destinations_.Add(temp);

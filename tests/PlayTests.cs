@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using Example;
@@ -234,20 +235,31 @@ namespace Tests
             Assert.Empty(Engine.SceneObjects().Where(g => g.name == "heart(Clone)"));
         }
 
+        /// <summary>On a machine whose locale writes decimals with a comma, as the waypoint text does not.</summary>
         [Fact]
         public void ALiftCarriesItsRiderBetweenItsWaypoints()
         {
-            using GameHost game = Custom(Part("lift", 0, 0.6f, "0,0.6,0,-4,0.6,0"));
-            game.Run("frames 95");
-            Transform lift = Find<Lift>().transform;
-            Assert.Equal("lift(Clone)", Player.transform.parent.parent.name);
-            Assert.Equal(-4f, lift.position.x, 0);
-            Assert.True(Player.transform.position.x < -3f);
-            game.Run("frames 100");
-            Assert.Equal(0f, lift.position.x, 0);
-            Assert.True(Player.transform.position.x > -1f);
-            Run(game, Walk(2));
-            Assert.Null(Player.transform.parent);
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using GameHost game = Custom(Part("lift", 0, 0.6f, "0,0.6,0,-4,0.6,0"));
+                game.Run("frames 95");
+                Transform lift = Find<Lift>().transform;
+                Assert.Equal("lift(Clone)", Player.transform.parent.parent.name);
+                Assert.Equal(-4f, lift.position.x, 0);
+                Assert.Equal(0.6f, lift.position.y, 1);
+                Assert.True(Player.transform.position.x < -3f);
+                game.Run("frames 100");
+                Assert.Equal(0f, lift.position.x, 0);
+                Assert.True(Player.transform.position.x > -1f);
+                Run(game, Walk(2));
+                Assert.Null(Player.transform.parent);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
