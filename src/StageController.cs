@@ -481,12 +481,10 @@ public class StageController : MonoBehaviour
                     GameObject cube = Instantiate(prefabs_[0],
                         new Vector3(-5 - i * 3 - j, 0, 0), prefabs_[0].transform.rotation) as GameObject;
 
-                    // The position given to SetProperties is -5-i-j, which matches the instantiate
-                    // position only when i is 0; for i = 1, j = 0 it gives -6 while the cube was
-                    // placed at -8.
+                    // The position given to SetProperties is the one the cube was placed at.
                     cube.GetComponent<Cube>().SetProperties(
                         "grass",
-                        new Vector3(-5.0f - i - j, 0, 0),
+                        new Vector3(-5.0f - i * 3 - j, 0, 0),
                         new Vector3(1, 1, 1));
 
                     cube.GetComponent<Cube>().InstanciateStart();
