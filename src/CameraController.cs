@@ -118,10 +118,11 @@ public class CameraController : MonoBehaviour
 		}
 		else
 		{
-			// In 2D the orbit pivot is not needed, and the camera keeps its own z depth while
-			// tracking the player's x and y.
+			// In 2D the orbit pivot is not needed; it lets go of a camera parented to it in 3D before
+			// it goes. The camera keeps its own z depth while tracking the player's x and y.
 			if (isCameraOrigin_)
 			{
+				transform.DetachChildren();
 				Destroy(gameObject);
 				return;
 			}

@@ -124,6 +124,15 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Unparents every child, each keeping its world position.</summary>
+        public void DetachChildren()
+        {
+            foreach (Transform child in children_.ToArray())
+            {
+                child.parent = null;
+            }
+        }
+
         public void LookAt(Transform target)
         {
             LookAt(target.position);
