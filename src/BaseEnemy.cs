@@ -103,8 +103,11 @@ public class BaseEnemy : MonoBehaviour
         
 
 
-        // Also runs after enemy-damage effects, so the flag is always true once any effect ends.
-        canDamageToPlayer_ = true;
+        // Only a player-damage effect gives the player back to damage, 0.2 s after it took it.
+        if (!isToEnemy)
+        {
+            canDamageToPlayer_ = true;
+        }
     }
 
     protected void CollisionPlayerSpin(string gameObjectName)

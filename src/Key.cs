@@ -63,6 +63,8 @@ public class Key : MonoBehaviour
 		if(door_ == null){
 			//消した方がいい
 			Destroy(this.gameObject);
+			// Destroy waits for the end of the frame; Update, which needs the door, stops now.
+			enabled = false;
 			return;
 		}
 		//ドアはまだ開けない

@@ -18,7 +18,7 @@ public class Load : MonoBehaviour
     string filePath = System.IO.Path.Combine(Application.persistentDataPath, fileName + ".athc" + createManager_.GetComponent<CreateManager>().dimension_);
 
     // ファイルを開く
-    IEnumerator readText = FileIO.ReadText(filePath.Replace("\\\\", "/"));
+    IEnumerator readText = FileIO.ReadText(filePath.Replace("\\", "/"));
 
     // 読込完了(Nullじゃなくなる)まで待つ
     yield return StartCoroutine(readText);
@@ -36,7 +36,7 @@ public class Load : MonoBehaviour
     try
     {
       // A missing or non-string sky falls back to the reset default.
-      skyName = (string)json["sky"];
+      skyName = (string)json["sky"] ?? "null";
     }
     catch
     {
