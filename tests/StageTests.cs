@@ -17,7 +17,7 @@ namespace Tests
             return new[] { "axis Horizontal " + Math.Sign(dx), "frames " + (int)Math.Round(Math.Abs(dx) / 0.042f), "axis Horizontal 0" };
         }
 
-        /// <summary>Pushes up for a frame (a door opens), then runs the fade's frames.</summary>
+        /// <summary>Pushes up for a frame (a door opens), then runs the fade's frames and the stage's load.</summary>
         public static readonly string[] Up = { "axis Vertical 1", "frames 1", "axis Vertical 0", "frames 23" };
 
         /// <summary>One stage object as the stage files write it.</summary>
