@@ -126,8 +126,7 @@ public class CameraController : MonoBehaviour
 				Destroy(gameObject);
 				return;
 			}
-			float temp = transform.position.z;
-			transform.position = new Vector3(player_.position.x, player_.position.y, temp);
+			transform.position = new Vector3(player_.position.x, player_.position.y, transform.position.z);
 		}
 	}
 }

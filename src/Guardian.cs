@@ -296,8 +296,7 @@ public class Guardian : BaseEnemy
 					iTween.MoveAdd(collision.gameObject,(transform.forward + new Vector3(0,1,0)) * 2 * 3,0.3f);
 				}
 				//ダメージモーション
-				IEnumerator coroutine=DamageEffect(false);
-				StartCoroutine(coroutine);
+				StartCoroutine(DamageEffect(false));
 			}
 		}
 		//鍵だったら

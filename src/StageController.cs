@@ -79,11 +79,11 @@ public class StageController : MonoBehaviour
 
             if (dimension_ == "2d")
             {   //Instantiate
-                GameObject acm = Instantiate(cameras_[0]);
+                Instantiate(cameras_[0]);
             }
             else
             {   //Instantiate
-                GameObject acm = Instantiate(cameras_[1]);
+                Instantiate(cameras_[1]);
             }
 
             // The GameController needs the dimension before objects are placed, because they are
@@ -584,11 +584,11 @@ public class StageController : MonoBehaviour
 
         if (dimension_ == "2d")
         {   //camara prefab instanciate
-            GameObject acm = Instantiate(cameras_[0]);
+            Instantiate(cameras_[0]);
         }
         else
         {   //camara prefab instanciate
-            GameObject acm = Instantiate(cameras_[1]);
+            Instantiate(cameras_[1]);
         }
 
         // gameController_ is set in Start(), so Starts() must run after Start() or this throws.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using System.Collections;
 
 public class Wizad : BaseEnemy {
   [SerializeField] private GameObject preFirePrefab_;
@@ -76,8 +75,7 @@ public class Wizad : BaseEnemy {
       if (canDamageToPlayer_) {
         collision.gameObject.GetComponent<PlayerController>().hp_--;
         iTween.MoveAdd(collision.gameObject, (transform.forward + new Vector3(0, 1.0f, 0)) * 2, 0.2f);
-        IEnumerator coroutine = DamageEffect(false);
-        StartCoroutine(coroutine);
+        StartCoroutine(DamageEffect(false));
       }
     } else if (collision.gameObject.name == "Key") {
       GetTheKey(collision.gameObject);
