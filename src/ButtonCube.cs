@@ -218,7 +218,7 @@ public class ButtonCube : MonoBehaviour {
 		// the position text rather than the first value.
 		materialName_ = ""+beforeObj.transform.position.x + "," + beforeObj.transform.position.y + "," + beforeObj.transform.position.z;
 		// The start cell is added as the lift's first destination.
-		obj.GetComponent<Lift>().AddTransparentDestionation(beforeObj.transform.position);
+		obj.GetComponent<Lift>().AddTransparentDestination(beforeObj.transform.position);
 
 		createManager_.GetComponent<CreateManager>().AddJson("lift",materialName_,beforeObj.transform.position,scale,0,obj);
 	}

@@ -631,7 +631,7 @@ public class CreateManager : MonoBehaviour
 
         ((Dictionary<string, object>)objects_[i])["material"] = material;
 
-        beforeLift_.GetComponent<Lift>().AddTransparentDestionation(destinationPosition);
+        beforeLift_.GetComponent<Lift>().AddTransparentDestination(destinationPosition);
 
         break;
       }

@@ -12,15 +12,15 @@ public class Lift : MonoBehaviour
 	List<GameObject> liftDestinationTransparenciesInCreate_;
 
 	/// <summary>
-	/// Index of the current target in destinations_; whichDestination_ is the step, +1 or -1.
+	/// Index of the current target in destinations_; destinationStep_ is the step, +1 or -1.
 	/// </summary>
-	int numberOfDestinations_;
+	int destinationIndex_;
 
 	//リフトの到着場所
 	List<Vector3> destinations_ = new List<Vector3> ();
 
 	//何番目の目的地に向かっているか
-	int whichDestination_ = 1;
+	int destinationStep_ = 1;
 
 	//子供を離してもすぐ反映するように
 	List<GameObject> emptyObjects_ = new List<GameObject> ();
@@ -39,27 +39,27 @@ public class Lift : MonoBehaviour
 	public void SetUpOfDestinations(string destinationText){
 
 		// Input is a flat comma list of x,y,z triples; a count not divisible by 3 throws.
-		string[] tempPosition=destinationText.Split(new Char[]{','});
-		for(int i = 0;i < tempPosition.Length;i += 3){
-			Vector3 temp;
+		string[] coordinates=destinationText.Split(new Char[]{','});
+		for(int i = 0;i < coordinates.Length;i += 3){
+			Vector3 destination;
 			// The text is read with the invariant culture, as CreateManager writes it, whatever the
 			// machine's locale.
-			temp.x = float.Parse(tempPosition[i], CultureInfo.InvariantCulture);
-			temp.y = float.Parse(tempPosition[i + 1], CultureInfo.InvariantCulture);
-			temp.z = float.Parse(tempPosition[i + 2], CultureInfo.InvariantCulture);
+			destination.x = float.Parse(coordinates[i], CultureInfo.InvariantCulture);
+			destination.y = float.Parse(coordinates[i + 1], CultureInfo.InvariantCulture);
+			destination.z = float.Parse(coordinates[i + 2], CultureInfo.InvariantCulture);
 					
 			//初期化で目的地を代入
-			destinations_.Add(temp);
+			destinations_.Add(destination);
 
 			//ステージ編集中(マップの空白の枠を移動している実感がわくため)なら
 			if (Application.loadedLevelName == "Create") {
-				AddTransparentDestionation(temp);
+				AddTransparentDestination(destination);
 			}
 		}
 	}
 
 	//空白の目的地を設定用に追加
-	public void AddTransparentDestionation(Vector3 position){
+	public void AddTransparentDestination(Vector3 position){
 		// Only valid in the Create scene, where Awake creates this list.
 		liftDestinationTransparenciesInCreate_.Add (Instantiate (liftDestinationTransparencyInCreate_, position, liftDestinationTransparencyInCreate_.transform.rotation) as GameObject);
 	}
@@ -82,25 +82,25 @@ public class Lift : MonoBehaviour
 		Vector3 diff;
 
 		//目的地に向かって
-		diff = destinations_ [numberOfDestinations_] - transform.position;
+		diff = destinations_ [destinationIndex_] - transform.position;
 		// 0.05 × 40 gives 2 units per second, independent of frame rate.
 		transform.position += diff.normalized * 0.05f * Time.deltaTime * 40;
 		
 		//目的地についたら
 		if (diff.sqrMagnitude < 0.01f) {
 			//向かう先を一つ先に変換
-			numberOfDestinations_ += whichDestination_;
+			destinationIndex_ += destinationStep_;
 			//もしも目的地が最後まで行ってしまったら
-			if (numberOfDestinations_ == destinations_.Count) {
+			if (destinationIndex_ == destinations_.Count) {
 				//戻す
-				numberOfDestinations_--;
+				destinationIndex_--;
 				//反対方向に行く
-				whichDestination_ *= -1;
+				destinationStep_ *= -1;
 			}
 			//同様
-			if (numberOfDestinations_ == -1) {
-				numberOfDestinations_++;
-				whichDestination_ *= -1;
+			if (destinationIndex_ == -1) {
+				destinationIndex_++;
+				destinationStep_ *= -1;
 			}
 		}
 
@@ -126,14 +126,14 @@ public class Lift : MonoBehaviour
 		}
 		// Riders are parented through a fresh empty object so they inherit the lift motion; Update
 		// deletes it once it has no children.
-		GameObject createObject = new GameObject ();
-		createObject.transform.parent = gameObject.transform;
+		GameObject emptyObject = new GameObject ();
+		emptyObject.transform.parent = gameObject.transform;
 					
 		// Any non-Ground object that touches the lift becomes a rider, not only the player.
-		collision.gameObject.transform.parent=createObject.transform;
+		collision.gameObject.transform.parent=emptyObject.transform;
 		//setActiveしても反映されている時間が遅いので例えばプレイヤーはすぐに移動し続けてしまう
 		//そのまま毎フレームのUpdateでemptyObjects_をif判定で見ていく
-		emptyObjects_.Add (createObject);
+		emptyObjects_.Add (emptyObject);
 	}
 
 	//離れた時
