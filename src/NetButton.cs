@@ -71,12 +71,12 @@ public class NetButton : MonoBehaviour
 	private string GetMyIpAddress(){
 		// An empty string is returned when no IPv4 address is found.
 		string address=string.Empty;
-		string Fxname=Dns.GetHostName();
-		IPAddress[] ipadrlist=Dns.GetHostAddresses(Fxname);
-		foreach(IPAddress ipaddr in ipadrlist){
-			if(ipaddr.AddressFamily == AddressFamily.InterNetwork){
+		string hostName=Dns.GetHostName();
+		IPAddress[] ipAddresses=Dns.GetHostAddresses(hostName);
+		foreach(IPAddress ipAddress in ipAddresses){
+			if(ipAddress.AddressFamily == AddressFamily.InterNetwork){
 				// With several IPv4 addresses, the last one listed is shown.
-				address=ipaddr.ToString();
+				address=ipAddress.ToString();
 			}
 		}
 		return address;
