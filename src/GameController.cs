@@ -106,7 +106,7 @@ public class GameController : MonoBehaviour
 
         try
         {
-            options_[ConstantValues.Options.UseManualModeInCreate] = (string)saveJson_["Use Manual Mode in Create"] == "1" ? true : false;
+            options_[ConstantValues.Options.UseManualModeInCreate] = (string)saveJson_["Use Manual Mode in Create"] == "1";
         }
         catch
         {
@@ -114,7 +114,7 @@ public class GameController : MonoBehaviour
         }
         try
         {
-            options_[ConstantValues.Options.InvertCameraRotation] = (string)saveJson_["Invert Camera Rotation"] == "1" ? true : false;
+            options_[ConstantValues.Options.InvertCameraRotation] = (string)saveJson_["Invert Camera Rotation"] == "1";
         }
         catch
         {
@@ -122,7 +122,7 @@ public class GameController : MonoBehaviour
         }
         try
         {
-            options_[ConstantValues.Options.FastestQuality] = (string)saveJson_[ConstantValues.options_[ConstantValues.Options.FastestQuality]] == "1" ? true : false;
+            options_[ConstantValues.Options.FastestQuality] = (string)saveJson_[ConstantValues.options_[ConstantValues.Options.FastestQuality]] == "1";
         }
         catch
         {
@@ -130,7 +130,7 @@ public class GameController : MonoBehaviour
         }
         try
         {
-            options_[ConstantValues.Options.SimpleQuality] = (string)saveJson_[ConstantValues.options_[ConstantValues.Options.SimpleQuality]] == "1" ? true : false;
+            options_[ConstantValues.Options.SimpleQuality] = (string)saveJson_[ConstantValues.options_[ConstantValues.Options.SimpleQuality]] == "1";
         }
         catch
         {
@@ -138,7 +138,7 @@ public class GameController : MonoBehaviour
         }
         try
         {
-            options_[ConstantValues.Options.GreatQuality] = (string)saveJson_[ConstantValues.options_[ConstantValues.Options.GreatQuality]] == "1" ? true : false;
+            options_[ConstantValues.Options.GreatQuality] = (string)saveJson_[ConstantValues.options_[ConstantValues.Options.GreatQuality]] == "1";
         }
         catch
         {
@@ -147,7 +147,7 @@ public class GameController : MonoBehaviour
 
         try
         {
-            firsts_[ConstantValues.First.Play] = (string)saveJson_[ConstantValues.firsts_[ConstantValues.First.Play]] == "1" ? true : false;
+            firsts_[ConstantValues.First.Play] = (string)saveJson_[ConstantValues.firsts_[ConstantValues.First.Play]] == "1";
         }
         catch
         {
@@ -155,7 +155,7 @@ public class GameController : MonoBehaviour
         }
         try
         {
-            firsts_[ConstantValues.First.Create] = (string)saveJson_[ConstantValues.firsts_[ConstantValues.First.Create]] == "1" ? true : false;
+            firsts_[ConstantValues.First.Create] = (string)saveJson_[ConstantValues.firsts_[ConstantValues.First.Create]] == "1";
         }
         catch
         {
@@ -408,18 +408,18 @@ public class GameController : MonoBehaviour
                 break;
             case "Grass Fort":
                 string[] grassFortStageStates = new string[4] { (string)saveJson_["First 2D Stage"], (string)saveJson_["First 3D Stage"], (string)saveJson_["Lift Lift"], (string)saveJson_["Green Hill"] };
-                bool flag1 = true;
+                bool areGrassFortStagesCleared = true;
                 foreach (string stageState in grassFortStageStates)
                 {
                     // Contains("1") treats a two-character value as cleared if either flag is set,
                     // so "10" or "01" both count.
                     if (!stageState.Contains("1"))
                     {
-                        flag1 = false;
+                        areGrassFortStagesCleared = false;
                         break;
                     }
                 }
-                if (flag1)
+                if (areGrassFortStagesCleared)
                 {
                     openState = 0;
                 }
@@ -430,16 +430,16 @@ public class GameController : MonoBehaviour
                 break;
             case "Guardian at Dusk":
                 string[] guardianAtDuskStageStates = new string[4] { (string)saveJson_["Look for Rocks"], (string)saveJson_["Magical Lift"], (string)saveJson_["Climbing"], (string)saveJson_["Big Desert"] };
-                bool flag2 = true;
+                bool areGuardianAtDuskStagesCleared = true;
                 foreach (string stageState in guardianAtDuskStageStates)
                 {
                     if (!stageState.Contains("1"))
                     {
-                        flag2 = false;
+                        areGuardianAtDuskStagesCleared = false;
                         break;
                     }
                 }
-                if (flag2)
+                if (areGuardianAtDuskStagesCleared)
                 {
                     openState = 0;
                 }
@@ -879,7 +879,7 @@ public class GameController : MonoBehaviour
             }
             if ((string)saveJson_[stageName_] == "0")
             {
-                saveJson_[stageName_] = '1'.ToString();
+                saveJson_[stageName_] = "1";
             }
             else if ((string)saveJson_[stageName_] == "1")
             {
@@ -893,7 +893,7 @@ public class GameController : MonoBehaviour
                     // becomes "11".
                     if (((string)saveJson_[stageName_])[0] == '0')
                     {
-                        string clear = '1'.ToString() + ((string)saveJson_[stageName_])[1];
+                        string clear = "1" + ((string)saveJson_[stageName_])[1];
                         saveJson_[stageName_] = clear;
                     }
                     else
