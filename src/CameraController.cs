@@ -13,7 +13,7 @@ public class CameraController : MonoBehaviour
 	/// <summary>
 	/// Either 1 or -1, multiplied into the yaw steps.
 	/// </summary>
-	private int isInverted_ = 1;
+	private int yawSign_ = 1;
 
 	void Start()
 	{
@@ -27,7 +27,7 @@ public class CameraController : MonoBehaviour
 		}
 		if (GameObject.Find("GameController").GetComponent<GameController>().options_[ConstantValues.Options.InvertCameraRotation])
 		{
-			isInverted_ = -1;
+			yawSign_ = -1;
 		}
 	}
 
@@ -75,7 +75,7 @@ public class CameraController : MonoBehaviour
 					}
 					else
 					{
-						transform.eulerAngles -= new Vector3(0, 10, 0) * isInverted_;
+						transform.eulerAngles -= new Vector3(0, 10, 0) * yawSign_;
 					}
 				}
 				if (Input.GetKey(KeyCode.P) || player_.GetComponent<PlayerController>().oKey_)
@@ -86,7 +86,7 @@ public class CameraController : MonoBehaviour
 					}
 					else
 					{
-						transform.eulerAngles += new Vector3(0, 10, 0) * isInverted_;
+						transform.eulerAngles += new Vector3(0, 10, 0) * yawSign_;
 					}
 				}
 				if (player_.GetComponent<PlayerController>().oShiftKey_)
