@@ -33,7 +33,7 @@ public class Ads : MonoBehaviour
     /// 新しいパーツのテクスチャインデックス<br />
     /// 表示しない場合は -1
     /// </summary>
-    private int numberOfTexturesOfNewParts_ = -1;
+    private int newPartTextureIndex_ = -1;
 
     private bool finished_ = false;
 
@@ -57,7 +57,7 @@ public class Ads : MonoBehaviour
                 // shown right after it.
                 if(leftPointsToGetNewPart == 1)//残り１だったら
                 {
-                    numberOfTexturesOfNewParts_ = i;
+                    newPartTextureIndex_ = i;
                 }
 
                 break;
@@ -103,7 +103,7 @@ public class Ads : MonoBehaviour
 
                             thankYouPanel_.SetActive(true);
 
-                            if (numberOfTexturesOfNewParts_ != -1)
+                            if (newPartTextureIndex_ != -1)
                             {
                                 StartCoroutine(GotThisPart());
                                 // Stops Update from starting another video while the part panel
@@ -140,7 +140,7 @@ public class Ads : MonoBehaviour
     private IEnumerator GotThisPart()
     {
         // Needs a child named "RawImage" and one texture per threshold, indexed as in Start.
-        gotThisPartPanel_.transform.FindChild("RawImage").gameObject.GetComponent<RawImage>().texture = texturesOfNewParts_[numberOfTexturesOfNewParts_];
+        gotThisPartPanel_.transform.FindChild("RawImage").gameObject.GetComponent<RawImage>().texture = texturesOfNewParts_[newPartTextureIndex_];
         gotThisPartPanel_.SetActive(true);
         
         // The panel holds 3 s, then drops 30 units every 0.2 s for 30 steps. That is 900 units

@@ -92,7 +92,7 @@ namespace Tests
                 Application.LoadLevel("Ads");
                 game.Run("frames 2");
                 Assert.Equal("Until the next part: " + left[count] + " points", TextAt("Canvas/AdsCountText"));
-                Assert.Equal(part[count], GameHost.Field<int>(GameObject.Find("Ads").GetComponent<Ads>(), "numberOfTexturesOfNewParts_"));
+                Assert.Equal(part[count], GameHost.Field<int>(GameObject.Find("Ads").GetComponent<Ads>(), "newPartTextureIndex_"));
             }
         }
 
