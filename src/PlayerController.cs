@@ -106,9 +106,9 @@ public class PlayerController : NetworkBehaviour {
         // Speed is the larger of the two axis magnitudes, not their vector length, so a diagonal
         // is no faster than a straight move. Keyboard and the changeVertical_/changeHorizontal_
         // input add together and can reach 2.
-        float speedY = Mathf.Abs(Input.GetAxis("Vertical")) > Mathf.Abs(Input.GetAxis("Horizontal")) ? Mathf.Abs(Input.GetAxis("Vertical")) : Mathf.Abs(Input.GetAxis("Horizontal"));
-        speedY += Mathf.Abs(changeVertical_) > Mathf.Abs(changeHorizontal_) ? Mathf.Abs(changeVertical_) : Mathf.Abs(changeHorizontal_);
-        transform.position += transform.forward * speedY * moveSpeed_ * 0.6f * Time.deltaTime * 50;
+        float speed = Mathf.Abs(Input.GetAxis("Vertical")) > Mathf.Abs(Input.GetAxis("Horizontal")) ? Mathf.Abs(Input.GetAxis("Vertical")) : Mathf.Abs(Input.GetAxis("Horizontal"));
+        speed += Mathf.Abs(changeVertical_) > Mathf.Abs(changeHorizontal_) ? Mathf.Abs(changeVertical_) : Mathf.Abs(changeHorizontal_);
+        transform.position += transform.forward * speed * moveSpeed_ * 0.6f * Time.deltaTime * 50;
 
         float changeTheta = changeTheta_;
         bool isChangeTheta = true;
@@ -148,7 +148,7 @@ public class PlayerController : NetworkBehaviour {
 
         transform.rotation = Quaternion.Euler(0, changeTheta_ + cameraTheta_, 0);
 
-        anim_.SetFloat("Speed", speedY);
+        anim_.SetFloat("Speed", speed);
         anim_.SetFloat("Direction", spinSpeed);
 
         Ray ray = new Ray(transform.position, -transform.up);
@@ -205,7 +205,7 @@ public class PlayerController : NetworkBehaviour {
                     iTween.MoveAdd(gameObject, iTween.Hash("y", 8, "time", 5, "delay", 0.1f));
                     anim_.SetTrigger("Jump");
                 }
-                else if (speedY <= 0.1 && speedY >= -0.1f) {
+                else if (speed <= 0.1 && speed >= -0.1f) {
                     anim_.ResetTrigger("InAir");
                     // Idle on ground plays at one fifth speed; the start of the next frame resets
                     // it to 1.
