@@ -37,8 +37,8 @@ public class Guardian : BaseEnemy
 			// Pushes the cylinder one unit forward in world Z while beaming and moves it back
 			// afterwards; once sword mode has reparented it to the hand bone this nudge is
 			// skipped.
-			Transform trans=transform.FindChild("円柱");
-			trans.position+=new Vector3(0,0,1);
+			Transform sword=transform.FindChild("円柱");
+			sword.position+=new Vector3(0,0,1);
 		}
 
 		// The 0.4 s wait lets the Beam animation reach its firing pose before the projectile
@@ -51,8 +51,8 @@ public class Guardian : BaseEnemy
 		transform.eulerAngles=new Vector3(0,transform.eulerAngles.y,0);
 
 		if (!isSwordTime_) {
-			Transform trans=transform.FindChild("円柱");
-			trans.position+=new Vector3(0,0,-1);
+			Transform sword=transform.FindChild("円柱");
+			sword.position+=new Vector3(0,0,-1);
 		}
 	}
 
@@ -134,15 +134,15 @@ public class Guardian : BaseEnemy
 			if (hp_ <= 60) {
 				//剣を持つ
 				isSwordTime_ = true;
-				Transform trans=transform.FindChild("円柱");
+				Transform sword=transform.FindChild("円柱");
 				// The sword is reparented to the hand bone so it moves with the arm animation;
 				// this runs once because isSwordTime_ is set first.
-				trans.parent=transform.FindChild("アーマチュア").FindChild("Bone").FindChild("Bone.001").FindChild("Bone.002").FindChild("Bone.004").FindChild("Bone.006");
-				trans.transform.localPosition=new Vector3(-0.2366f, 0.2553f, 0.0848f);
-				trans.transform.localEulerAngles=new Vector3(357f, 2.44f, 205.6f);
+				sword.parent=transform.FindChild("アーマチュア").FindChild("Bone").FindChild("Bone.001").FindChild("Bone.002").FindChild("Bone.004").FindChild("Bone.006");
+				sword.transform.localPosition=new Vector3(-0.2366f, 0.2553f, 0.0848f);
+				sword.transform.localEulerAngles=new Vector3(357f, 2.44f, 205.6f);
 				// The sword collider is enabled only from this point, so the sword deals damage
 				// only in sword mode.
-				trans.GetComponent<BoxCollider>().enabled=true;
+				sword.GetComponent<BoxCollider>().enabled=true;
 				//ヒットアニメーション
 				changeToHit_=true;
 			}
@@ -160,11 +160,11 @@ public class Guardian : BaseEnemy
 		}
 
 		//プレイヤーとの距離が遠くビームの準備が終了して初めての場合
-		if ((player_.transform.position - transform.position).sqrMagnitude > 100 + 0) {
+		if ((player_.transform.position - transform.position).sqrMagnitude > 100) {
 			if (!isInitializeTime_) {
 				// This strictly-greater check is a 1-unit-squared band beyond the outer one, so a
 				// player right on the boundary does not trigger a beam.
-				if ((player_.transform.position - transform.position).sqrMagnitude > 100 + 1) {
+				if ((player_.transform.position - transform.position).sqrMagnitude > 101) {
 					//ビームモーション
 					changeToBeam_ = true;
 					transform.FindChild ("アーマチュア").FindChild ("Bone").FindChild ("Bone.001").FindChild ("Bone.008").FindChild ("Bone.009").FindChild ("Bone.010").FindChild ("Bone.011").FindChild ("Bone.012").FindChild ("Bone.013").FindChild ("Bone.013_end").FindChild ("PreBeam").gameObject.SetActive (true);
@@ -311,7 +311,7 @@ public class Guardian : BaseEnemy
 	{	
 		//飛ばす
 		iTween.MoveAdd(this.gameObject, -this.gameObject.transform.forward * 7, 7);
-		iTween.RotateAdd(this.gameObject, new Vector3(210, 0, 0), 8-1);
+		iTween.RotateAdd(this.gameObject, new Vector3(210, 0, 0), 7);
 		// 24 frames of fall-off animation before Update destroys the object.
 		destroyAnimationTime_=24;
 	}
