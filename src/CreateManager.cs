@@ -477,22 +477,22 @@ public class CreateManager : MonoBehaviour
       object_.Add("material", material);
 
       // 位置情報を変数に伝える
-      List<float> position_ = new List<float> { };
+      List<float> positionList = new List<float> { };
 
-      position_.Add(position.x);
-      position_.Add(position.y);
-      position_.Add(position.z);
+      positionList.Add(position.x);
+      positionList.Add(position.y);
+      positionList.Add(position.z);
 
-      object_.Add("position", position_);
+      object_.Add("position", positionList);
 
       // 大きさ情報を変数に伝える
-      List<float> scale_ = new List<float> { };
+      List<float> scaleList = new List<float> { };
 
-      scale_.Add(scale.x);
-      scale_.Add(scale.y);
-      scale_.Add(scale.z);
+      scaleList.Add(scale.x);
+      scaleList.Add(scale.y);
+      scaleList.Add(scale.z);
 
-      object_.Add("scale", scale_);
+      object_.Add("scale", scaleList);
 
       object_.Add("rotation", rotation);
 
