@@ -141,7 +141,7 @@ public class Load : MonoBehaviour
             madeObject = Instantiate(prefab, position, prefab.transform.rotation) as GameObject;
             madeObject.GetComponent<Cube>().SetProperties(material, position, scale);
             madeObject.GetComponent<Cube>().InstanciateStart();
-            madeObject.transform.eulerAngles += new Vector3(0, (float)rotation, 0);
+            madeObject.transform.eulerAngles += new Vector3(0, rotation, 0);
 
             break;
           }
@@ -155,7 +155,7 @@ public class Load : MonoBehaviour
             // where they were put while editing.
             madeObject.GetComponent<Rigidbody>().useGravity = false;
             madeObject.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
-            madeObject.transform.eulerAngles += new Vector3(0, (float)rotation, 0);
+            madeObject.transform.eulerAngles += new Vector3(0, rotation, 0);
 
             break;
           }
@@ -167,7 +167,7 @@ public class Load : MonoBehaviour
             madeObject = Instantiate(prefab, position, prefab.transform.rotation) as GameObject;
             madeObject.GetComponent<Rigidbody>().useGravity = false;
             madeObject.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
-            madeObject.transform.eulerAngles += new Vector3(0, (float)rotation, 0);
+            madeObject.transform.eulerAngles += new Vector3(0, rotation, 0);
 
             break;
           }
@@ -177,7 +177,7 @@ public class Load : MonoBehaviour
             GameObject prefab = createManager_.GetComponent<CreateManager>().prefabs_[3];
 
             madeObject = Instantiate(prefab, position, prefab.transform.rotation) as GameObject;
-            madeObject.transform.eulerAngles += new Vector3(0, (float)rotation, 0);
+            madeObject.transform.eulerAngles += new Vector3(0, rotation, 0);
 
             break;
           }
@@ -189,7 +189,7 @@ public class Load : MonoBehaviour
             madeObject = Instantiate(prefab, position, prefab.transform.rotation) as GameObject;
             madeObject.GetComponent<Cube>().SetProperties(material, position, scale);
             madeObject.GetComponent<Cube>().InstanciateStart();
-            madeObject.transform.eulerAngles += new Vector3(0, (float)rotation, 0);
+            madeObject.transform.eulerAngles += new Vector3(0, rotation, 0);
 
             break;
           }
@@ -215,7 +215,7 @@ public class Load : MonoBehaviour
             madeObject = Instantiate(prefab, position, prefab.transform.rotation) as GameObject;
             madeObject.GetComponent<Rigidbody>().useGravity = false;
             madeObject.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
-            madeObject.transform.eulerAngles += new Vector3(0, (float)rotation, 0);
+            madeObject.transform.eulerAngles += new Vector3(0, rotation, 0);
 
             break;
           }
@@ -227,7 +227,7 @@ public class Load : MonoBehaviour
             madeObject = Instantiate(prefab, position, prefab.transform.rotation) as GameObject;
             madeObject.GetComponent<Rigidbody>().useGravity = false;
             madeObject.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
-            madeObject.transform.eulerAngles += new Vector3(0, (float)rotation, 0);
+            madeObject.transform.eulerAngles += new Vector3(0, rotation, 0);
 
             break;
           }
@@ -239,7 +239,7 @@ public class Load : MonoBehaviour
             madeObject = Instantiate(prefab, position, prefab.transform.rotation) as GameObject;
             madeObject.GetComponent<Rigidbody>().useGravity = false;
             madeObject.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
-            madeObject.transform.eulerAngles += new Vector3(0, (float)rotation, 0);
+            madeObject.transform.eulerAngles += new Vector3(0, rotation, 0);
 
             break;
           }
@@ -251,7 +251,7 @@ public class Load : MonoBehaviour
             madeObject = Instantiate(prefab, position, prefab.transform.rotation) as GameObject;
             madeObject.GetComponent<Rigidbody>().useGravity = false;
             madeObject.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
-            madeObject.transform.eulerAngles += new Vector3(0, (float)rotation, 0);
+            madeObject.transform.eulerAngles += new Vector3(0, rotation, 0);
 
             break;
           }
@@ -261,7 +261,7 @@ public class Load : MonoBehaviour
             GameObject prefab = createManager_.GetComponent<CreateManager>().prefabs_[10];
 
             madeObject = Instantiate(prefab, position, prefab.transform.rotation) as GameObject;
-            madeObject.transform.eulerAngles += new Vector3(0, (float)rotation, 0);
+            madeObject.transform.eulerAngles += new Vector3(0, rotation, 0);
             madeObject.GetComponent<Heart>().nature_ = material;
 
             break;
@@ -274,7 +274,7 @@ public class Load : MonoBehaviour
             madeObject = Instantiate(prefab, position, prefab.transform.rotation) as GameObject;
             madeObject.GetComponent<Rigidbody>().useGravity = false;
             madeObject.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
-            madeObject.transform.eulerAngles += new Vector3(0, (float)rotation, 0);
+            madeObject.transform.eulerAngles += new Vector3(0, rotation, 0);
 
             break;
           }
@@ -286,7 +286,7 @@ public class Load : MonoBehaviour
             madeObject = Instantiate(prefab, position, prefab.transform.rotation) as GameObject;
             madeObject.GetComponent<Rigidbody>().useGravity = false;
             madeObject.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
-            madeObject.transform.eulerAngles += new Vector3(0, (float)rotation, 0);
+            madeObject.transform.eulerAngles += new Vector3(0, rotation, 0);
 
             break;
           }
@@ -296,7 +296,7 @@ public class Load : MonoBehaviour
             GameObject prefab = createManager_.GetComponent<CreateManager>().prefabs_[13];
 
             madeObject = Instantiate(prefab, position, prefab.transform.rotation) as GameObject;
-            madeObject.transform.eulerAngles += new Vector3(0, (float)rotation, 0);
+            madeObject.transform.eulerAngles += new Vector3(0, rotation, 0);
 
             break;
           }
@@ -308,7 +308,7 @@ public class Load : MonoBehaviour
             madeObject = Instantiate(prefab, position, prefab.transform.rotation) as GameObject;
             madeObject.GetComponent<Rigidbody>().useGravity = false;
             madeObject.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
-            madeObject.transform.eulerAngles += new Vector3(0, (float)rotation, 0);
+            madeObject.transform.eulerAngles += new Vector3(0, rotation, 0);
 
             break;
           }
@@ -318,7 +318,7 @@ public class Load : MonoBehaviour
             GameObject prefab = createManager_.GetComponent<CreateManager>().prefabs_[15];
 
             madeObject = Instantiate(prefab, position, prefab.transform.rotation) as GameObject;
-            madeObject.transform.eulerAngles += new Vector3(0, (float)rotation, 0);
+            madeObject.transform.eulerAngles += new Vector3(0, rotation, 0);
 
 
 
@@ -333,7 +333,7 @@ public class Load : MonoBehaviour
             madeObject = Instantiate(prefab, position, prefab.transform.rotation) as GameObject;
             madeObject.GetComponent<Rigidbody>().useGravity = false;
             madeObject.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
-            madeObject.transform.eulerAngles += new Vector3(0, (float)rotation, 0);
+            madeObject.transform.eulerAngles += new Vector3(0, rotation, 0);
 
             break;
           }
@@ -345,7 +345,7 @@ public class Load : MonoBehaviour
             GameObject prefab = createManager_.GetComponent<CreateManager>().prefabs_[17];
 
             madeObject = Instantiate(prefab, position, prefab.transform.rotation) as GameObject;
-            madeObject.transform.eulerAngles += new Vector3(0, (float)rotation, 0);
+            madeObject.transform.eulerAngles += new Vector3(0, rotation, 0);
 
             break;
           }
@@ -357,7 +357,7 @@ public class Load : MonoBehaviour
             madeObject = Instantiate(prefab, position, prefab.transform.rotation) as GameObject;
             madeObject.GetComponent<Rigidbody>().useGravity = false;
             madeObject.GetComponent<Rigidbody>().constraints = RigidbodyConstraints.FreezePositionX | RigidbodyConstraints.FreezePositionZ | RigidbodyConstraints.FreezeRotation;
-            madeObject.transform.eulerAngles += new Vector3(0, (float)rotation, 0);
+            madeObject.transform.eulerAngles += new Vector3(0, rotation, 0);
 
             break;
           }
@@ -368,7 +368,7 @@ public class Load : MonoBehaviour
 
             madeObject = Instantiate(prefab, position, prefab.transform.rotation) as GameObject;
             madeObject.transform.localScale = new Vector3(madeObject.transform.localScale.x * scale.x, madeObject.transform.localScale.y * scale.y, madeObject.transform.localScale.z * scale.z);
-            madeObject.transform.eulerAngles += new Vector3(0, (float)rotation, 0);
+            madeObject.transform.eulerAngles += new Vector3(0, rotation, 0);
 
             break;
           }
