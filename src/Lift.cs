@@ -19,7 +19,7 @@ public class Lift : MonoBehaviour
 	//リフトの到着場所
 	List<Vector3> destinations_ = new List<Vector3> ();
 
-	//何番目の目的地に向かっているか
+	//目的地を進む向き（1か-1）
 	int destinationStep_ = 1;
 
 	//子供を離してもすぐ反映するように
